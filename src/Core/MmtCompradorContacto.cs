@@ -6,8 +6,6 @@ using SIE.Tools;
 using SIE.DataAccess;
 using System.Data.Linq.Mapping;
 using System.Data;
-using SIE.Tools.Email;
-using SIE.Tools.Encript;
 using System.Data.Common;
 
 namespace Connecting.Core

@@ -1,5 +1,4 @@
 using SIE.DataAccess;
-using SIE.Tools.Email;
 
 
 namespace Connecting.Core

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Linq.Mapping;
 using System.Text;
-using SIE.Tools.SQLBuild;
+using SIE.Tools;
 
 namespace Connecting.Core
 {

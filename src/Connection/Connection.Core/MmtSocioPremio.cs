@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.Linq.Mapping;
 using System.Text;
 using SIE.DataAccess;
-using SIE.Tools.SQLBuild;
+using SIE.Tools;
 
 namespace Connecting.Core
 {

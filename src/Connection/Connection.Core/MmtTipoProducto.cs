@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.Linq.Mapping;
 using System.Text;
 using SIE.DataAccess;
-using SIE.Tools.SQLBuild;
+using SIE.Tools;
 
 namespace Connecting.Core
 {

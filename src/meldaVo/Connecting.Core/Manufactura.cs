@@ -1,6 +1,6 @@
 using System.Data;
 using System.Data.Linq.Mapping;
-using SIE.Tools.SQLBuild;
+using SIE.Tools;
 using SIE.DataAccess;
 using System.Collections.Generic;
 using System.Text;

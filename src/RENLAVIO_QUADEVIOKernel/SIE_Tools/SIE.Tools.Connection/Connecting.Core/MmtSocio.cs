@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.Linq.Mapping;
 using System.Text;
 using SIE.DataAccess;
-using SIE.Tools.Email;
 using SIE.Tools;
 
 namespace Connecting.Core
