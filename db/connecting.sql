@@ -426,7 +426,6 @@ create table mmt_comprador_distribucion (
     usuario_modifica varchar,
     fecha_modifica timestamp(0),
     estado_registro varchar default 'A',
-    fk_estado_registro varchar default 'A',
     usuario_anula varchar,
     fecha_anula timestamp(0)
 );

@@ -81,7 +81,7 @@ namespace Connecting.Core
 
             comandoSql.Append(" Update MMT_COMPRADOR_DISTRIBUCION");
             comandoSql.Append(" set");
-            comandoSql.Append(" fk_estado_registro = 'B'");
+            comandoSql.Append(" estado_registro = 'B'");
             comandoSql.Append(",usuario_anula = :usuarioAnula");
             comandoSql.Append(" ,fecha_anula = Sysdate");
             comandoSql.Append(" where pk_distribucion = :idDistribucion ");
