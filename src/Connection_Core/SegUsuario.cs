@@ -696,8 +696,8 @@ namespace Connecting.Core
 		{
 			StringBuilder x = new StringBuilder();
 
-			x.Append(" Select SEG_USUARIO_AD");
-			x.Append(" From Seg_Usuario");
+			x.Append(" Select NOMBRE_USUARIO");
+			x.Append(" From Seg_Usuario_AD");
 			x.Append(" Where PK_USUARIO = :idUsuario");
 
 			object rs = DBCommand.SqlCommand(x.ToString())

@@ -27,7 +27,7 @@ namespace Connecting.Core
         [Column(Name = "descripcion_formulario", DbType = "string", IsPrimaryKey = false, IsDiscriminator = true)]
         public String DescripcionFormulario { get; set; }
 
-        [Column(Name = "PATH_IMAGEN", DbType = "string", IsPrimaryKey = false)]
+        [Column(Name = "PATH_IMAGEN", DbType = "string", IsPrimaryKey = false, IsDiscriminator = true)]
         public String UrlImagen { get; set; }
 
         private void Inicializa()
