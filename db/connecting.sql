@@ -604,6 +604,7 @@ create table mmt_cafe_catacion (
     tasa_limpia integer,
     dulzor integer,
     puntaje_catador integer,
+    nombre_mercado varchar,
     usuario_ingresa varchar,
     usuario_modifica varchar,
     fecha_modifica timestamp(0),

@@ -115,7 +115,7 @@ namespace Connecting.Core
             List<CafeCatacion> lCafeCatacion = new List<CafeCatacion>();
             CafeCatacion _cafeCatacion = new CafeCatacion();
             StringBuilder sbSQL = new StringBuilder();
-            sbSQL.Append(" select m.pk_cafe_catacion,");
+            sbSQL.Append(" select pk_cafe_catacion,");
             sbSQL.Append(" cc.Fragancia,");
             sbSQL.Append(" cc.Sabor,");
             sbSQL.Append(" cc.Sabor_residual,");
@@ -125,7 +125,7 @@ namespace Connecting.Core
             sbSQL.Append(" cc.Balance,");
             sbSQL.Append(" cc.Tasa_Limpia,");
             sbSQL.Append(" cc.Dulzor,");
-            sbSQL.Append(" cc.puntaje_catador,");
+            sbSQL.Append(" cc.puntaje_catador");
             sbSQL.Append(" From  mmt_cafe_catacion cc");
             sbSQL.Append(" where cc.estado_registro = 'A'");
             sbSQL.Append(" and cc.fk_socio = " + pIdSocio);
