@@ -69,7 +69,7 @@ namespace Connecting.Core
             {
                 sb.Append(" select ex.exportador, nombre, direccion, telefono, nit");
                 sb.Append(" from vuce10.exp01_usuario_exportador ue, vuce10.vco01_exportador ex");
-                sb.Append(" where ue.usuario = :usuario");
+                sb.Append(" where ue.usuario = '" + pUsuario.Replace("'", "''") + "'");
                 sb.Append(" And ue.estado_registro = 'A'");
                 sb.Append(" And ue.exportador = ex.exportador");
                 sb.Append(" And ex.estado_registro = 'A';");
