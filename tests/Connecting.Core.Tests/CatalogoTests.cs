@@ -27,24 +27,24 @@ namespace Connecting.Core.Tests
         }
 
         /// <summary>
-        /// Inserta p+"b" y p+"a", renombra la primera a p+"c", comprueba la lista en el orden que da el
-        /// código (1 ascendente, -1 descendente, 0 ninguno), borra la segunda y comprueba que sale de la lista.
+        /// Inserta dos filas y renombra la primera, que así queda detrás en la tabla pero delante en el orden que
+        /// da el código (1 ascendente, -1 descendente, 0 ninguno); borra la segunda y comprueba que sale de la lista.
         /// </summary>
         private static void Ronda<T>(Func<string, T> crear, Action<T> insertar, Action<T, string> renombrar,
             Action<T> borrar, Func<IEnumerable<T>> obtener, Func<T, string> nombre, int orden)
         {
-            string p = Prefijo();
-            T b = crear(p + "b"), a = crear(p + "a");
-            insertar(b);
-            insertar(a);
-            renombrar(b, p + "c");
+            string p = Prefijo(), nuevo = p + (orden < 0 ? "c" : "a");
+            T primera = crear(p + "x"), segunda = crear(p + "b");
+            insertar(primera);
+            insertar(segunda);
+            renombrar(primera, nuevo);
 
             var lista = Propios(obtener(), nombre, p);
             if (orden == 0) lista.Sort(StringComparer.Ordinal);
-            Assert.Equal(orden < 0 ? new[] { p + "c", p + "a" } : new[] { p + "a", p + "c" }, lista);
+            Assert.Equal(new[] { nuevo, p + "b" }, lista);
 
-            borrar(a);
-            Assert.Equal(new[] { p + "c" }, Propios(obtener(), nombre, p));
+            borrar(segunda);
+            Assert.Equal(new[] { nuevo }, Propios(obtener(), nombre, p));
         }
 
         [Fact]
