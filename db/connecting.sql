@@ -233,7 +233,6 @@ create table mmt_socio_premio (
     usuario_ingresa varchar,
     usuario_modifica varchar,
     fecha_modifica timestamp(0),
-    estado varchar,
     estado_registro varchar default 'A',
     usuario_anula varchar,
     fecha_anula timestamp(0)

@@ -130,7 +130,7 @@ namespace Connecting.Core
         {
             StringBuilder query = new StringBuilder();
             query.Append(" Update mmt_socio_premio");
-            query.Append(" set estado = 'N'");
+            query.Append(" set estado_registro = 'N'");
             query.Append(" ,usuario_anula = :usuario");
             query.Append(" ,fecha_anula = sysdate");
             query.Append(" Where pk_socio_premio = :id");
