@@ -66,9 +66,9 @@ namespace Connecting.Core
             {
                 if (_tarjeta == null && !string.IsNullOrEmpty(PathTarjeta))
                 {
-                    if (File.Exists(PathBase + PathTarjeta))
+                    if (File.Exists(PathBase + PathTarjeta.Replace("/", "\\")))
                     {
-                        _tarjeta = File.ReadAllBytes(PathBase + PathTarjeta);                        
+                        _tarjeta = File.ReadAllBytes(PathBase + PathTarjeta.Replace("/", "\\"));                        
                     }
                 }
                 return _tarjeta;
