@@ -59,6 +59,7 @@ namespace SIE.Tools
             var columnas = Columnas(typeof(T));
             var llaves = columnas.Where(c => c.Value.IsPrimaryKey).ToList();
             var cambian = columnas.Where(c => !c.Value.IsPrimaryKey && c.Value.UpdateCheck != UpdateCheck.Never).ToList();
+            if (cambian.Count == 0) return;
             string sql = "UPDATE " + Tabla(typeof(T)) + " SET " + string.Join(", ", cambian.Select(c => c.Value.Name + " = :" + c.Value.Name)) + Donde(llaves);
             Comando(entidad, sql, cambian.Concat(llaves)).ExecuteNonQuery();
         }
