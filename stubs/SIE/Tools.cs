@@ -134,6 +134,8 @@ namespace SIE.Tools
                 mensaje.Subject = Subject;
                 var vista = AlternateView.CreateAlternateViewFromString(Body ?? "", null, IsHtmlMessage ? "text/html" : "text/plain");
                 foreach (var recurso in Resources) vista.LinkedResources.Add(recurso);
+                // Mono sends LinkedResources only when another view goes too; it leaves that view's Content-ID unset (netDumbster needs one)
+                if (Resources.Count > 0) mensaje.AlternateViews.Add(new AlternateView(new System.IO.MemoryStream(), "text/plain") { ContentId = "texto" });
                 mensaje.AlternateViews.Add(vista);
 
                 string[] partes = _servidor.Split(':');
