@@ -11,12 +11,10 @@ namespace SIE.DataAccess
 {
     public class ConnectionStringOracle
     {
-        public string Nombre { get; private set; }
         public string Cadena { get; private set; }
 
         public ConnectionStringOracle(string nombre, string cadena)
         {
-            Nombre = nombre;
             Cadena = cadena;
         }
     }
