@@ -86,7 +86,7 @@ create table seg_acceso (
     pk_fk_formulario integer,
     pk_fk_rol integer,
     pk_fk_menu integer,
-    es_raiz varchar,
+    es_raiz varchar default 'N',
     usuario_ingresa varchar,
     primary key (pk_fk_formulario, pk_fk_rol, pk_fk_menu)
 );

@@ -343,7 +343,7 @@ namespace Connecting.Core.Tests
             _db.Sql("UPDATE seg_formulario SET path_imagen = 'img/' || pk_formulario WHERE pk_formulario = " + hijo);
             foreach (var (f, r, m) in new[] { (raiz, rol, segundo), (raiz, rol, primero), (raiz, rol, excluido), (hijo, rol, segundo), (ajeno, otroRol, segundo) })
                 new SegAcceso { IdFormulario = f, IdRol = r.IdRol, IdMenu = m }.Insertar();
-            _db.Sql("UPDATE seg_acceso SET es_raiz = CASE WHEN pk_fk_formulario = " + hijo + " THEN 'N' ELSE 'S' END WHERE pk_fk_formulario IN (" + raiz + "," + hijo + "," + ajeno + ")");
+            _db.Sql("UPDATE seg_acceso SET es_raiz = 'S' WHERE pk_fk_formulario IN (" + raiz + "," + ajeno + ")");
 
             var menus = SegMenu.Obtener(rol.IdRol);
             Assert.Equal(new[] { segundo, primero }, menus.Select(m => m.IdMenu));
