@@ -255,6 +255,17 @@ namespace Connecting.Core.Tests
 
             leido.BorrarImagen();
             Assert.Null(MmtSocioCertificacion.Obtener(_socio, carpeta).Single().ImagenCertificacion);
+
+            var sinImagen = new MmtSocioCertificacion { IdSocio = _socio, IdCertificacion = organico.IdCertificacion, CodigoSap = "SAP1", PathBase = carpeta };
+            sinImagen.Insertar();
+            leido = MmtSocioCertificacion.Obtener(_socio, carpeta).Single(c => c.IdSocioCertificacion == sinImagen.IdSocioCertificacion);
+            Assert.Equal("", leido.PathImagen);
+            leido.CodigoSap = "SAP1";
+            leido.ImagenCertificacion = new byte[] { 5 };
+            leido.Actualizar(false);
+            leido = MmtSocioCertificacion.Obtener(_socio, carpeta).Single(c => c.IdSocioCertificacion == sinImagen.IdSocioCertificacion);
+            Assert.Equal($"/Store/Socios/SAP1/Certificaion{sinImagen.IdSocioCertificacion}.crt", leido.PathImagen);
+            Assert.Equal(new byte[] { 5 }, leido.ImagenCertificacion);
         }
     }
 }

@@ -107,6 +107,7 @@ namespace Connecting.Core
 
         public void Actualizar(Boolean actualizarIdCertificacion)
         {
+            GuardarImagen();
             StringBuilder sb = new StringBuilder();
             sb.Append(" Update mmt_socio_certificacion set");
             sb.Append(" producto_certificado = :producto");
@@ -124,7 +125,6 @@ namespace Connecting.Core
                 .AddParameter(":usuario", DbType.String, UsuarioModifica)
                 .AddParameter(":Id", DbType.Int32, IdSocioCertificacion)
                 .ExecuteNonQuery();
-            GuardarImagen();
         }
 
         public void Borrar()
