@@ -602,7 +602,6 @@ create table mmt_cafe_catacion (
     tasa_limpia integer,
     dulzor integer,
     puntaje_catador integer,
-    nombre_mercado varchar,
     usuario_ingresa varchar,
     usuario_modifica varchar,
     fecha_modifica timestamp(0),

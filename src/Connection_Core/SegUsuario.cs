@@ -475,13 +475,15 @@ namespace Connecting.Core
 			x.Append(" Order By  ru.pk_fk_usuario");
 
 			
-			IDataReader dr = DBCommand.SqlCommand(x.ToString()).ExecuteReader();
-			while (dr.Read())
+			using (IDataReader dr = DBCommand.SqlCommand(x.ToString()).ExecuteReader())
 			{
-				var usuario = new SegUsuario();
-				usuario.IdUsuario = dr.GetValue(0).ToString();
-				usuario.NombreUsuario = dr.GetValue(1).ToString();
-				lista.Add(usuario);
+				while (dr.Read())
+				{
+					var usuario = new SegUsuario();
+					usuario.IdUsuario = dr.GetValue(0).ToString();
+					usuario.NombreUsuario = dr.GetValue(1).ToString();
+					lista.Add(usuario);
+				}
 			}
 			return lista;
 		}
@@ -507,24 +509,26 @@ namespace Connecting.Core
 			x.Append(" And ru.pk_fk_rol = r.pk_rol");
 			x.Append(" Order By  nombre_usuario");
 			
-			IDataReader dr = DBCommand.SqlCommand(x.ToString()).ExecuteReader();
-			while (dr.Read())
+			using (IDataReader dr = DBCommand.SqlCommand(x.ToString()).ExecuteReader())
 			{
-				SegUsuario usuario = new SegUsuario(dr.GetValue(0).ToString());
-				usuario.NombreUsuario = dr.GetValue(1).ToString();
-				usuario.CorreoElectronico = dr.GetValue(2).ToString();
+				while (dr.Read())
+				{
+					SegUsuario usuario = new SegUsuario(dr.GetValue(0).ToString());
+					usuario.NombreUsuario = dr.GetValue(1).ToString();
+					usuario.CorreoElectronico = dr.GetValue(2).ToString();
 
-				if (!dr.IsDBNull(3))
-					usuario.FechaExpiracionClave = DateTime.Parse(dr.GetValue(3).ToString());
+					if (!dr.IsDBNull(3))
+						usuario.FechaExpiracionClave = DateTime.Parse(dr.GetValue(3).ToString());
 
-				usuario.NitCrm = dr.GetValue(4).ToString();
-				usuario.IdRol = int.Parse(dr.GetValue(5).ToString());
-				usuario.NombreRol = dr.GetValue(6).ToString();
+					usuario.NitCrm = dr.GetValue(4).ToString();
+					usuario.IdRol = int.Parse(dr.GetValue(5).ToString());
+					usuario.NombreRol = dr.GetValue(6).ToString();
 
-				if (!dr.IsDBNull(7))
-					usuario.IdPerfil = int.Parse(dr.GetValue(7).ToString());
+					if (!dr.IsDBNull(7))
+						usuario.IdPerfil = int.Parse(dr.GetValue(7).ToString());
 
-				lista.Add(usuario);
+					lista.Add(usuario);
+				}
 			}
 			return lista;
 		}
@@ -725,13 +729,15 @@ namespace Connecting.Core
 			x.Append(" Order By  ru.pk_fk_usuario");
 
 
-			IDataReader dr = DBCommand.SqlCommand(x.ToString()).ExecuteReader();
-			while (dr.Read())
+			using (IDataReader dr = DBCommand.SqlCommand(x.ToString()).ExecuteReader())
 			{
-				var usuario = new SegUsuario();
-				usuario.IdUsuario = dr.GetValue(0).ToString();
-				usuario.NombreUsuario = dr.GetValue(1).ToString();
-				lista.Add(usuario);
+				while (dr.Read())
+				{
+					var usuario = new SegUsuario();
+					usuario.IdUsuario = dr.GetValue(0).ToString();
+					usuario.NombreUsuario = dr.GetValue(1).ToString();
+					lista.Add(usuario);
+				}
 			}
 			return lista;
 		}
@@ -748,12 +754,14 @@ namespace Connecting.Core
 			x.Append(" FROM SEG_USUARIO_AD");
 			x.Append(" Order By  nombre_usuario");
 
-			IDataReader dr = DBCommand.SqlCommand(x.ToString()).ExecuteReader();
-			while (dr.Read())
+			using (IDataReader dr = DBCommand.SqlCommand(x.ToString()).ExecuteReader())
 			{
-				SegUsuario usuario = new SegUsuario(dr.GetValue(0).ToString());
-				usuario.NombreUsuario = dr.GetValue(1).ToString();				
-				lista.Add(usuario);
+				while (dr.Read())
+				{
+					SegUsuario usuario = new SegUsuario(dr.GetValue(0).ToString());
+					usuario.NombreUsuario = dr.GetValue(1).ToString();				
+					lista.Add(usuario);
+				}
 			}
 			return lista;
 		}

@@ -255,6 +255,8 @@ namespace Connecting.Core.Tests
             var todos = Manufactura.Obtener(perfil, true);
             Assert.True(todos.Single(x => x.IdProducto == producto.IdProducto).Seleccionado);
             Assert.Equal((0, false), todos.Where(x => x.IdProducto == otro.IdProducto).Select(x => (x.IdManufactura, x.Seleccionado)).Single());
+            _db.Sql("UPDATE mmt_manufactura SET estado_registro = 'I' WHERE pk_manufactura = " + interes.IdManufactura);
+            Assert.Equal(0, Manufactura.Obtener(perfil, true).Single(x => x.IdProducto == producto.IdProducto).IdManufactura);
             interes.Borrar();
             Assert.Empty(Manufactura.Obtener(perfil, false));
         }
@@ -274,6 +276,8 @@ namespace Connecting.Core.Tests
             var todos = Fruta.Obtener(perfil, true);
             Assert.Equal(interes.IdFruta, todos.Single(x => x.IdProducto == producto.IdProducto).IdFruta);
             Assert.Equal((0, "N"), todos.Where(x => x.IdProducto == otro.IdProducto).Select(x => (x.IdFruta, x.Fresco)).Single());
+            _db.Sql("UPDATE mmt_fruta SET estado_registro = 'I' WHERE pk_fruta = " + interes.IdFruta);
+            Assert.Equal(0, Fruta.Obtener(perfil, true).Single(x => x.IdProducto == producto.IdProducto).IdFruta);
             interes.Borrar();
             Assert.Empty(Fruta.Obtener(perfil, false));
         }
@@ -293,21 +297,25 @@ namespace Connecting.Core.Tests
             var todos = Ornamental.Obtener(perfil, true);
             Assert.True(todos.Single(x => x.IdProducto == producto.IdProducto).Seleccionado);
             Assert.Equal((0, false), todos.Where(x => x.IdProducto == otro.IdProducto).Select(x => (x.IdOrnamental, x.Seleccionado)).Single());
+            _db.Sql("UPDATE mmt_ornamental SET estado_registro = 'I' WHERE pk_ornamental = " + interes.IdOrnamental);
+            Assert.Equal(0, Ornamental.Obtener(perfil, true).Single(x => x.IdProducto == producto.IdProducto).IdOrnamental);
             interes.Borrar();
             Assert.Empty(Ornamental.Obtener(perfil, false));
         }
 
         [Fact]
-        public void OrnamentalDetailIsListedBySocio()
+        public void OrnamentalDetailIsListedBySocioAndProductType()
         {
             int socio = Socio(0).IdSocio;
-            var interes = new Ornamental { IdPerfil = socio, IdProducto = Producto(3).IdProducto, Estacionalidad = "S", CapacidadPorMes = "30" };
+            MmtProducto producto = Producto(3);
+            var interes = new Ornamental { IdPerfil = socio, IdProducto = producto.IdProducto, Estacionalidad = "S", CapacidadPorMes = "30" };
             interes.Insertar();
             // columnas del detalle que ninguna clase escribe
             _db.Sql("UPDATE mmt_ornamental SET pk_detalle_ornamental = 77, nombre_producto = 'Rosa', fk_socio = " + socio + " WHERE pk_ornamental = " + interes.IdOrnamental);
 
-            var o = Ornamental.Obtener(socio, 0).Single();
+            var o = Ornamental.Obtener(socio, producto.IdTipoProducto).Single();
             Assert.Equal((77, "Rosa", "S", "30", socio), (o.IdOrnamental, o.NombreProducto, o.Estacionalidad, o.CapacidadPorMes, o.IdPerfil));
+            Assert.Empty(Ornamental.Obtener(socio, Producto(3).IdTipoProducto));
         }
 
         [Fact]
@@ -325,6 +333,8 @@ namespace Connecting.Core.Tests
             var todos = Mueble.Obtener(perfil, true);
             Assert.Equal(interes.IdMueble, todos.Single(x => x.IdProducto == producto.IdProducto).IdMueble);
             Assert.Equal((0, "N"), todos.Where(x => x.IdProducto == otro.IdProducto).Select(x => (x.IdMueble, x.MaterialTeka)).Single());
+            _db.Sql("UPDATE mmt_mueble SET estado_registro = 'I' WHERE pk_mueble = " + interes.IdMueble);
+            Assert.Equal(0, Mueble.Obtener(perfil, true).Single(x => x.IdProducto == producto.IdProducto).IdMueble);
             interes.Borrar();
             Assert.Empty(Mueble.Obtener(perfil, false));
         }
@@ -363,6 +373,8 @@ namespace Connecting.Core.Tests
             var todos = Artesania.Obtener(perfil, true);
             Assert.Equal(interes.IdArtesania, todos.Single(x => x.IdProducto == producto.IdProducto).IdArtesania);
             Assert.Equal((0, "N"), todos.Where(x => x.IdProducto == otro.IdProducto).Select(x => (x.IdArtesania, x.Textil)).Single());
+            _db.Sql("UPDATE mmt_artesania SET estado_registro = 'I' WHERE pk_artesania = " + interes.IdArtesania);
+            Assert.Equal(0, Artesania.Obtener(perfil, true).Single(x => x.IdProducto == producto.IdProducto).IdArtesania);
             interes.Borrar();
             Assert.Empty(Artesania.Obtener(perfil, false));
         }

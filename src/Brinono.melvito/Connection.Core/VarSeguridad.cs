@@ -168,13 +168,15 @@ namespace Connecting.Core
             sb.Append(" where ru.pk_fk_usuario = u.pk_usuario(+)");
             sb.Append(string.Format(" and ru.pk_fk_rol = {0}", pIdrol));
             sb.Append(" Order By  ru.pk_fk_usuario");
-            var r = DBCommand.SqlCommand(sb.ToString()).ExecuteReader();
-            while (r.Read())
+            using (var r = DBCommand.SqlCommand(sb.ToString()).ExecuteReader())
             {
-                var usuario = new SegUsuarioExterno();
-                usuario.IdUsuario = r.GetValue(0).ToString();
-                usuario.NombreUsuario = r.GetValue(1).ToString();
-                result.Add(usuario);
+                while (r.Read())
+                {
+                    var usuario = new SegUsuarioExterno();
+                    usuario.IdUsuario = r.GetValue(0).ToString();
+                    usuario.NombreUsuario = r.GetValue(1).ToString();
+                    result.Add(usuario);
+                }
             }
             return result;
         }
@@ -192,19 +194,21 @@ namespace Connecting.Core
             sb.Append(" FROM SEG_USUARIO");
             sb.Append(" where nombre_estado = 'A'");
             sb.Append(" Order By  nombre_usuario");
-            var r = DBCommand.SqlCommand(sb.ToString()).ExecuteReader();
-            while (r.Read())
+            using (var r = DBCommand.SqlCommand(sb.ToString()).ExecuteReader())
             {
-                var usuario = new SegUsuarioExterno(r.GetValue(0).ToString());
-                usuario.NombreUsuario = r.GetValue(1).ToString();
-                usuario.Clave = r.GetValue(2).ToString();
-                usuario.CorreoElectronico = r.GetValue(3).ToString();
-                if (!r.IsDBNull(4))
+                while (r.Read())
                 {
-                    usuario.FechaExpiracionClave = DateTime.Parse(r.GetValue(4).ToString());
+                    var usuario = new SegUsuarioExterno(r.GetValue(0).ToString());
+                    usuario.NombreUsuario = r.GetValue(1).ToString();
+                    usuario.Clave = r.GetValue(2).ToString();
+                    usuario.CorreoElectronico = r.GetValue(3).ToString();
+                    if (!r.IsDBNull(4))
+                    {
+                        usuario.FechaExpiracionClave = DateTime.Parse(r.GetValue(4).ToString());
+                    }
+                    usuario.IdEstado = r.GetValue(5).ToString();
+                    result.Add(usuario);
                 }
-                usuario.IdEstado = r.GetValue(5).ToString();
-                result.Add(usuario);
             }
             return result;
         }

@@ -190,7 +190,7 @@ namespace Connecting.Core
                 sbSQL.Append(" And p.fk_tipo_producto = tp.pk_tipo_producto");
                 sbSQL.Append(" And tp.fk_categoria_producto = c.pk_categoria_producto");
                 sbSQL.Append(" And c.fk_perfil_producto = 6");
-                sbSQL.Append(" And not exists (select 1 from mmt_artesania a where a.fk_perfil = :IdPerfil And a.fk_producto = p.pk_producto)");
+                sbSQL.Append(" And not exists (select 1 from mmt_artesania a where a.fk_perfil = :IdPerfil And a.fk_producto = p.pk_producto And a.estado_registro = 'A')");
             }
 
             sbSQL.Append(" Order by 3");

@@ -129,7 +129,7 @@ namespace Connecting.Core
             sbSQL.Append(" From  mmt_cafe_catacion cc");
             sbSQL.Append(" where cc.estado_registro = 'A'");
             sbSQL.Append(" and cc.fk_socio = " + pIdSocio);
-            sbSQL.Append(" Order by nombre_mercado");
+            sbSQL.Append(" Order by pk_cafe_catacion");
             using (IDataReader dr = DBCommand.SqlCommand(sbSQL.ToString()).ExecuteReader())
             {
                 while (dr.Read())

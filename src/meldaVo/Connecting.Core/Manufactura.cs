@@ -134,6 +134,7 @@ namespace Connecting.Core
                 sql.Append(" from  mmt_manufactura m");
                 sql.Append(" where m.fk_producto =  p.pk_producto");
                 sql.Append(" and m.fk_perfil = " + pIdPerfil);
+                sql.Append(" and m.estado_registro = 'A'");
                 sql.Append(" ) ");
             }
 

@@ -195,7 +195,7 @@ namespace Connecting.Core
                 lintBuilder.Append(" And p.fk_tipo_producto = tp.pk_tipo_producto");
                 lintBuilder.Append(" And tp.fk_categoria_producto = c.pk_categoria_producto");
                 lintBuilder.Append(" And c.fk_perfil_producto = 4");
-                lintBuilder.Append(" And not exists (select 1 from mmt_mueble m where m.fk_perfil = :IdPerfil And m.fk_producto = p.pk_producto)");
+                lintBuilder.Append(" And not exists (select 1 from mmt_mueble m where m.fk_perfil = :IdPerfil And m.fk_producto = p.pk_producto And m.estado_registro = 'A')");
             }
 
             lintBuilder.Append(" Order by 3");

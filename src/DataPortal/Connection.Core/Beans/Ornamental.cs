@@ -90,8 +90,9 @@ namespace Connecting.Core
             lintBuilder.Append(" From mmt_ornamental");
             lintBuilder.Append(" where estado_registro = 'A'");
             lintBuilder.Append(" and fk_socio = :IdSocio");
+            lintBuilder.Append(" and fk_producto in (select pk_producto from mmt_producto where fk_tipo_producto = :TipoProducto)");
 
-            using (IDataReader lobjDataReader = DBCommand.SqlCommand(lintBuilder.ToString()).AddParameter(":IdSocio", System.Data.DbType.Int32, pIdSocio).ExecuteReader())
+            using (IDataReader lobjDataReader = DBCommand.SqlCommand(lintBuilder.ToString()).AddParameter(":IdSocio", System.Data.DbType.Int32, pIdSocio).AddParameter(":TipoProducto", System.Data.DbType.Int32, pTipoProducto).ExecuteReader())
             {
                 while (lobjDataReader.Read())
                 {
@@ -149,6 +150,7 @@ namespace Connecting.Core
                 lintBuilder.Append(" from  mmt_ornamental m");
                 lintBuilder.Append(" where m.fk_producto =  p.pk_producto");
                 lintBuilder.Append(" and m.fk_perfil = :IdPerfil");
+                lintBuilder.Append(" and m.estado_registro = 'A'");
                 lintBuilder.Append(" )");
             }
             lintBuilder.Append(" Order by 7, 3");

@@ -204,6 +204,7 @@ namespace Connecting.Core
                 sb.Append(" from  mmt_fruta m");
                 sb.Append(" where m.fk_producto =  p.pk_producto");
                 sb.Append(" and m.fk_perfil = " + pIdSocio);
+                sb.Append(" and m.estado_registro = 'A'");
                 sb.Append(" )");
             }
 
