@@ -60,79 +60,79 @@ namespace Connecting.Core
             List<MatchFruta> lstMatch = new List<MatchFruta>();
             MatchFruta match = new MatchFruta();
 
-            StringBuilder listCertificaciones = new StringBuilder();
+            StringBuilder strSQL = new StringBuilder();
 
-            listCertificaciones.Append(" select ");
-            listCertificaciones.Append("  p.pk_producto, ");
-            listCertificaciones.Append("  p.nombre Producto,   ");
-            listCertificaciones.Append("  socio.nombre_comercial Socio,");
-            listCertificaciones.Append("  socio.estacionalidad,");
-            listCertificaciones.Append("  socio.fresco, ");
-            listCertificaciones.Append("  socio.corte_fresco, ");
-            listCertificaciones.Append("  socio.listo_comer, ");
-            listCertificaciones.Append("  socio.pre_empacado, ");
-            listCertificaciones.Append("  socio.empacado, ");
-            listCertificaciones.Append("  socio.congelados, ");
-            listCertificaciones.Append("  socio.preservados_enlatados,   ");
-            listCertificaciones.Append("  socio.organico,   ");
-            listCertificaciones.Append("  socio.pk_socio,");
+            strSQL.Append(" select ");
+            strSQL.Append("  p.pk_producto, ");
+            strSQL.Append("  p.nombre Producto,   ");
+            strSQL.Append("  socio.nombre_comercial Socio,");
+            strSQL.Append("  socio.estacionalidad,");
+            strSQL.Append("  socio.fresco, ");
+            strSQL.Append("  socio.corte_fresco, ");
+            strSQL.Append("  socio.listo_comer, ");
+            strSQL.Append("  socio.pre_empacado, ");
+            strSQL.Append("  socio.empacado, ");
+            strSQL.Append("  socio.congelados, ");
+            strSQL.Append("  socio.preservados_enlatados,   ");
+            strSQL.Append("  socio.organico,   ");
+            strSQL.Append("  socio.pk_socio,");
             //Certificaciones del comprador
-            listCertificaciones.Append("        (SELECT COUNT (1) ");
-            listCertificaciones.Append("           FROM mmt_comprador_certificacion cc ");
-            listCertificaciones.Append(string.Format("          WHERE cc.fk_comprador = {0} AND cc.estado_registro = 'A') ", pIdPerfil));
-            listCertificaciones.Append("           AS CertificacionesComprador, ");
+            strSQL.Append("        (SELECT COUNT (1) ");
+            strSQL.Append("           FROM mmt_comprador_certificacion cc ");
+            strSQL.Append(string.Format("          WHERE cc.fk_comprador = {0} AND cc.estado_registro = 'A') ", pIdPerfil));
+            strSQL.Append("           AS CertificacionesComprador, ");
             //Cantidad de Certificaciones del comprador cumplidas por el socio
-            listCertificaciones.Append("        (SELECT COUNT (1) ");
-            listCertificaciones.Append("           FROM mmt_comprador_certificacion cc, mmt_socio_certificacion sc ");
-            listCertificaciones.Append(string.Format("          WHERE     cc.fk_comprador = {0}", pIdPerfil));
-            listCertificaciones.Append("                AND cc.estado_registro = 'A' ");
-            listCertificaciones.Append("                AND cc.fk_certificacion = sc.fk_certificacion ");
-            listCertificaciones.Append("                AND sc.estado_registro = 'A' ");
-            listCertificaciones.Append("                AND sc.fk_socio = socio.pk_socio) ");
-            listCertificaciones.Append("           CertificacionesCumplidas ");
+            strSQL.Append("        (SELECT COUNT (1) ");
+            strSQL.Append("           FROM mmt_comprador_certificacion cc, mmt_socio_certificacion sc ");
+            strSQL.Append(string.Format("          WHERE     cc.fk_comprador = {0}", pIdPerfil));
+            strSQL.Append("                AND cc.estado_registro = 'A' ");
+            strSQL.Append("                AND cc.fk_certificacion = sc.fk_certificacion ");
+            strSQL.Append("                AND sc.estado_registro = 'A' ");
+            strSQL.Append("                AND sc.fk_socio = socio.pk_socio) ");
+            strSQL.Append("           CertificacionesCumplidas ");
 
-            listCertificaciones.Append("  from mmt_comprador c, mmt_fruta f, mmt_producto p, mmt_membresia_match mem,");
-            listCertificaciones.Append("  (  ");
-            listCertificaciones.Append("     Select s.pk_socio, ");
-            listCertificaciones.Append("     f.fk_producto, ");
-            listCertificaciones.Append("     f.estacionalidad, ");
-            listCertificaciones.Append("     f.fresco, ");
-            listCertificaciones.Append("     f.corte_fresco, ");
-            listCertificaciones.Append("     f.listo_comer,  ");
-            listCertificaciones.Append("     f.pre_empacado, ");
-            listCertificaciones.Append("     f.empacado,  ");
-            listCertificaciones.Append("     f.congelados,  ");
-            listCertificaciones.Append("     f.preservados_enlatados,");
-            listCertificaciones.Append("     crm.nombre_comercial,");
-            listCertificaciones.Append("     s.fk_membresia,");
-            listCertificaciones.Append("     f.organico");
-            listCertificaciones.Append("     from mmt_socio s, mmt_fruta f,");
-            listCertificaciones.Append("          mmt_socio_crm crm  ");
-            listCertificaciones.Append("     where s.estado = 'A'");
-            listCertificaciones.Append("     And s.pk_socio = f.fk_perfil  ");
-            listCertificaciones.Append("     And f.estado_registro = 'A'");
-            listCertificaciones.Append("     And s.nit = crm.nit  ");
-            listCertificaciones.Append("  ) socio  ");
-            listCertificaciones.Append("  Where c.pk_comprador = :idComprador ");
-            listCertificaciones.Append("  And c.estado =  'A' ");
-            listCertificaciones.Append("  And c.pk_comprador = f.fk_perfil  ");
-            listCertificaciones.Append("  And f.estado_registro = 'A'");
-            listCertificaciones.Append("  And f.fk_producto = p.pk_producto  ");
-            listCertificaciones.Append("  And p.estado_registro = 'A'");
-            listCertificaciones.Append("  And p.pk_producto = socio.fk_producto  ");
+            strSQL.Append("  from mmt_comprador c, mmt_fruta f, mmt_producto p, mmt_membresia_match mem,");
+            strSQL.Append("  (  ");
+            strSQL.Append("     Select s.pk_socio, ");
+            strSQL.Append("     f.fk_producto, ");
+            strSQL.Append("     f.estacionalidad, ");
+            strSQL.Append("     f.fresco, ");
+            strSQL.Append("     f.corte_fresco, ");
+            strSQL.Append("     f.listo_comer,  ");
+            strSQL.Append("     f.pre_empacado, ");
+            strSQL.Append("     f.empacado,  ");
+            strSQL.Append("     f.congelados,  ");
+            strSQL.Append("     f.preservados_enlatados,");
+            strSQL.Append("     crm.nombre_comercial,");
+            strSQL.Append("     s.fk_membresia,");
+            strSQL.Append("     f.organico");
+            strSQL.Append("     from mmt_socio s, mmt_fruta f,");
+            strSQL.Append("          mmt_socio_crm crm  ");
+            strSQL.Append("     where s.estado = 'A'");
+            strSQL.Append("     And s.pk_socio = f.fk_perfil  ");
+            strSQL.Append("     And f.estado_registro = 'A'");
+            strSQL.Append("     And s.nit = crm.nit  ");
+            strSQL.Append("  ) socio  ");
+            strSQL.Append("  Where c.pk_comprador = :idComprador ");
+            strSQL.Append("  And c.estado =  'A' ");
+            strSQL.Append("  And c.pk_comprador = f.fk_perfil  ");
+            strSQL.Append("  And f.estado_registro = 'A'");
+            strSQL.Append("  And f.fk_producto = p.pk_producto  ");
+            strSQL.Append("  And p.estado_registro = 'A'");
+            strSQL.Append("  And p.pk_producto = socio.fk_producto  ");
             
             if (matchPorPais)
             {
-                listCertificaciones.Append("  And exists (   ");
-                listCertificaciones.Append("      select 1 from mmt_socio_mercado_contactar sm");
-                listCertificaciones.Append("      where sm.pk_socio = socio.pk_socio");
-                listCertificaciones.Append("      And sm.pk_pais = c.fk_pais) ");
+                strSQL.Append("  And exists (   ");
+                strSQL.Append("      select 1 from mmt_socio_mercado_contactar sm");
+                strSQL.Append("      where sm.pk_socio = socio.pk_socio");
+                strSQL.Append("      And sm.pk_pais = c.fk_pais) ");
             }
 
-            listCertificaciones.Append(" And socio.fk_membresia = mem.id_membresia_socio");
-            listCertificaciones.Append(" And mem.id_membresia_comprador = c.fk_membresia");
+            strSQL.Append(" And socio.fk_membresia = mem.id_membresia_socio");
+            strSQL.Append(" And mem.id_membresia_comprador = c.fk_membresia");
 
-            using (IDataReader DR = (DBCommand.SqlCommand(listCertificaciones.ToString()).AddParameter(":idComprador", DbType.Int32, pIdPerfil).ExecuteReader()))
+            using (IDataReader DR = (DBCommand.SqlCommand(strSQL.ToString()).AddParameter(":idComprador", DbType.Int32, pIdPerfil).ExecuteReader()))
             {
                 while (DR.Read())
                 {
@@ -170,81 +170,81 @@ namespace Connecting.Core
             List<MatchFruta> lstMatch = new List<MatchFruta>();
             MatchFruta match = new MatchFruta();
 
-            StringBuilder listCertificaciones = new StringBuilder();
+            StringBuilder strSQL = new StringBuilder();
 
-            listCertificaciones.Append(" select  ");
-            listCertificaciones.Append("  p.pk_producto, ");
-            listCertificaciones.Append("  p.nombre Producto,");
-            listCertificaciones.Append("  compr.nombre_empresa,");
-            listCertificaciones.Append("  compr.estacionalidad,");
-            listCertificaciones.Append("  compr.fresco, ");
-            listCertificaciones.Append("  compr.corte_fresco, ");
-            listCertificaciones.Append("  compr.listo_comer, ");
-            listCertificaciones.Append("  compr.pre_empacado, ");
-            listCertificaciones.Append("  compr.empacado, ");
-            listCertificaciones.Append("  compr.congelados, ");
-            listCertificaciones.Append("  compr.preservados_enlatados, ");
-            listCertificaciones.Append("  compr.organico, ");
-            listCertificaciones.Append("  compr.pk_comprador,");
+            strSQL.Append(" select  ");
+            strSQL.Append("  p.pk_producto, ");
+            strSQL.Append("  p.nombre Producto,");
+            strSQL.Append("  compr.nombre_empresa,");
+            strSQL.Append("  compr.estacionalidad,");
+            strSQL.Append("  compr.fresco, ");
+            strSQL.Append("  compr.corte_fresco, ");
+            strSQL.Append("  compr.listo_comer, ");
+            strSQL.Append("  compr.pre_empacado, ");
+            strSQL.Append("  compr.empacado, ");
+            strSQL.Append("  compr.congelados, ");
+            strSQL.Append("  compr.preservados_enlatados, ");
+            strSQL.Append("  compr.organico, ");
+            strSQL.Append("  compr.pk_comprador,");
             //Certificaciones del comprador
-            listCertificaciones.Append("        (SELECT COUNT (1) ");
-            listCertificaciones.Append("           FROM mmt_comprador_certificacion cc ");
-            listCertificaciones.Append("          WHERE     cc.fk_comprador = compr.pk_comprador ");
-            listCertificaciones.Append("                AND cc.estado_registro = 'A') ");
-            listCertificaciones.Append("           AS CertificacionesComprador, ");
+            strSQL.Append("        (SELECT COUNT (1) ");
+            strSQL.Append("           FROM mmt_comprador_certificacion cc ");
+            strSQL.Append("          WHERE     cc.fk_comprador = compr.pk_comprador ");
+            strSQL.Append("                AND cc.estado_registro = 'A') ");
+            strSQL.Append("           AS CertificacionesComprador, ");
             //Cantidad de Certificaciones del comprador cumplidas por el socio
-            listCertificaciones.Append("        (SELECT COUNT (1) ");
-            listCertificaciones.Append("           FROM mmt_socio_certificacion sc, mmt_comprador_certificacion cc ");
-            listCertificaciones.Append(string.Format("          WHERE     sc.fk_socio = {0}", pIdPerfil));
-            listCertificaciones.Append("                AND sc.estado_registro = 'A' ");
-            listCertificaciones.Append("                AND sc.fk_certificacion = cc.fk_certificacion ");
-            listCertificaciones.Append("                AND cc.fk_comprador = compr.pk_comprador ");
-            listCertificaciones.Append("                AND cc.estado_registro = 'A') ");
-            listCertificaciones.Append("           CertificacionesCumplidas ");
+            strSQL.Append("        (SELECT COUNT (1) ");
+            strSQL.Append("           FROM mmt_socio_certificacion sc, mmt_comprador_certificacion cc ");
+            strSQL.Append(string.Format("          WHERE     sc.fk_socio = {0}", pIdPerfil));
+            strSQL.Append("                AND sc.estado_registro = 'A' ");
+            strSQL.Append("                AND sc.fk_certificacion = cc.fk_certificacion ");
+            strSQL.Append("                AND cc.fk_comprador = compr.pk_comprador ");
+            strSQL.Append("                AND cc.estado_registro = 'A') ");
+            strSQL.Append("           CertificacionesCumplidas ");
 
-            listCertificaciones.Append("  from mmt_socio s, mmt_fruta f, mmt_producto p, mmt_membresia_match mem,");
-            listCertificaciones.Append("  ( ");
-            listCertificaciones.Append("     select c.pk_comprador, ");
-            listCertificaciones.Append("     pa.descripcion || ' - ' || c.nombre_empresa nombre_empresa,");
-            listCertificaciones.Append("     f.fk_producto, ");
-            listCertificaciones.Append("     f.estacionalidad, ");
-            listCertificaciones.Append("     f.fresco, ");
-            listCertificaciones.Append("     f.corte_fresco, ");
-            listCertificaciones.Append("     f.listo_comer,  ");
-            listCertificaciones.Append("     f.pre_empacado, ");
-            listCertificaciones.Append("     f.empacado,  ");
-            listCertificaciones.Append("     f.congelados,  ");
-            listCertificaciones.Append("     f.preservados_enlatados,   ");
-            listCertificaciones.Append("     c.fk_pais,");
-            listCertificaciones.Append("     c.fk_membresia,");
-            listCertificaciones.Append("     f.organico");
-            listCertificaciones.Append("     from mmt_comprador c, mmt_fruta f, mmt_pais pa");
-            listCertificaciones.Append("     where c.estado = 'A' ");
-            listCertificaciones.Append("     And c.pk_comprador = f.fk_perfil ");
-            listCertificaciones.Append("     And f.estado_registro = 'A'");
-            listCertificaciones.Append("     And c.fk_pais = pa.pais");
-            listCertificaciones.Append("  ) compr ");
+            strSQL.Append("  from mmt_socio s, mmt_fruta f, mmt_producto p, mmt_membresia_match mem,");
+            strSQL.Append("  ( ");
+            strSQL.Append("     select c.pk_comprador, ");
+            strSQL.Append("     pa.descripcion || ' - ' || c.nombre_empresa nombre_empresa,");
+            strSQL.Append("     f.fk_producto, ");
+            strSQL.Append("     f.estacionalidad, ");
+            strSQL.Append("     f.fresco, ");
+            strSQL.Append("     f.corte_fresco, ");
+            strSQL.Append("     f.listo_comer,  ");
+            strSQL.Append("     f.pre_empacado, ");
+            strSQL.Append("     f.empacado,  ");
+            strSQL.Append("     f.congelados,  ");
+            strSQL.Append("     f.preservados_enlatados,   ");
+            strSQL.Append("     c.fk_pais,");
+            strSQL.Append("     c.fk_membresia,");
+            strSQL.Append("     f.organico");
+            strSQL.Append("     from mmt_comprador c, mmt_fruta f, mmt_pais pa");
+            strSQL.Append("     where c.estado = 'A' ");
+            strSQL.Append("     And c.pk_comprador = f.fk_perfil ");
+            strSQL.Append("     And f.estado_registro = 'A'");
+            strSQL.Append("     And c.fk_pais = pa.pais");
+            strSQL.Append("  ) compr ");
 
-            listCertificaciones.Append("  where s.pk_socio = :idSocio ");
-            listCertificaciones.Append("  And s.estado = 'A'");
-            listCertificaciones.Append("  And s.pk_socio = f.fk_perfil ");
-            listCertificaciones.Append("  And f.estado_registro = 'A'");
-            listCertificaciones.Append("  And f.fk_producto = p.pk_producto ");
-            listCertificaciones.Append("  And p.estado_registro = 'A'");
-            listCertificaciones.Append("  And p.pk_producto = compr.fk_producto");
+            strSQL.Append("  where s.pk_socio = :idSocio ");
+            strSQL.Append("  And s.estado = 'A'");
+            strSQL.Append("  And s.pk_socio = f.fk_perfil ");
+            strSQL.Append("  And f.estado_registro = 'A'");
+            strSQL.Append("  And f.fk_producto = p.pk_producto ");
+            strSQL.Append("  And p.estado_registro = 'A'");
+            strSQL.Append("  And p.pk_producto = compr.fk_producto");
             
             if (matchPorPais)
             {
-                listCertificaciones.Append("  And exists ( ");
-                listCertificaciones.Append("      select 1 from mmt_socio_mercado_contactar sm");
-                listCertificaciones.Append("      where sm.pk_socio =  :idSocio ");
-                listCertificaciones.Append("      And sm.pk_pais = compr.fk_pais) ");
+                strSQL.Append("  And exists ( ");
+                strSQL.Append("      select 1 from mmt_socio_mercado_contactar sm");
+                strSQL.Append("      where sm.pk_socio =  :idSocio ");
+                strSQL.Append("      And sm.pk_pais = compr.fk_pais) ");
             }
 
-            listCertificaciones.Append(" And compr.fk_membresia = mem.id_membresia_comprador");
-            listCertificaciones.Append(" And mem.id_membresia_socio = s.fk_membresia");
+            strSQL.Append(" And compr.fk_membresia = mem.id_membresia_comprador");
+            strSQL.Append(" And mem.id_membresia_socio = s.fk_membresia");
 
-            using (IDataReader DR = (DBCommand.SqlCommand(listCertificaciones.ToString()).AddParameter(":idSocio", DbType.Int32, pIdPerfil).ExecuteReader()))
+            using (IDataReader DR = (DBCommand.SqlCommand(strSQL.ToString()).AddParameter(":idSocio", DbType.Int32, pIdPerfil).ExecuteReader()))
             {
                 while (DR.Read())
                 {

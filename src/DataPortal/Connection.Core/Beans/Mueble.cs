@@ -136,71 +136,71 @@ namespace Connecting.Core
             List<Mueble> muebles = new List<Mueble>();
             Mueble mueble = new Mueble();
 
-            StringBuilder lintBuilder = new StringBuilder();
+            StringBuilder lstrBuilder = new StringBuilder();
 
-            lintBuilder.Append(" select m.pk_mueble,");
-            lintBuilder.Append(" p.pk_producto,");
-            lintBuilder.Append(" p.nombre nombre_producto,");
-            lintBuilder.Append(" estilo_clasico,");
-            lintBuilder.Append(" estilo_contemporaneo,");
-            lintBuilder.Append(" estilo_rustico,");
-            lintBuilder.Append(" madera_solida,");
-            lintBuilder.Append(" aglomerado,");
-            lintBuilder.Append(" bambu,");
-            lintBuilder.Append(" teka,");
-            lintBuilder.Append(" fibra_natural,");
-            lintBuilder.Append(" hierro,");
-            lintBuilder.Append(" sintetico,");
-            lintBuilder.Append(" otro,");
-            lintBuilder.Append(" acabado_alto,");
-            lintBuilder.Append(" acabado_intermedio,");
-            lintBuilder.Append(" acabado_medio,");
-            lintBuilder.Append(" acabado_sencillo,");
-            lintBuilder.Append(" volumen,");
-            lintBuilder.Append(" frecuencia,");
-            lintBuilder.Append(" tp.nombre");
-            lintBuilder.Append(" From mmt_mueble m, mmt_producto p, mmt_tipo_producto tp");
-            lintBuilder.Append(" where m.estado_registro = 'A'");
-            lintBuilder.Append(" and m.fk_perfil = :IdPerfil");
-            lintBuilder.Append(" And m.fk_producto = p.pk_producto");
-            lintBuilder.Append(" And p.estado_registro = 'A'");
-            lintBuilder.Append(" And p.fk_tipo_producto = tp.pk_tipo_producto");
+            lstrBuilder.Append(" select m.pk_mueble,");
+            lstrBuilder.Append(" p.pk_producto,");
+            lstrBuilder.Append(" p.nombre nombre_producto,");
+            lstrBuilder.Append(" estilo_clasico,");
+            lstrBuilder.Append(" estilo_contemporaneo,");
+            lstrBuilder.Append(" estilo_rustico,");
+            lstrBuilder.Append(" madera_solida,");
+            lstrBuilder.Append(" aglomerado,");
+            lstrBuilder.Append(" bambu,");
+            lstrBuilder.Append(" teka,");
+            lstrBuilder.Append(" fibra_natural,");
+            lstrBuilder.Append(" hierro,");
+            lstrBuilder.Append(" sintetico,");
+            lstrBuilder.Append(" otro,");
+            lstrBuilder.Append(" acabado_alto,");
+            lstrBuilder.Append(" acabado_intermedio,");
+            lstrBuilder.Append(" acabado_medio,");
+            lstrBuilder.Append(" acabado_sencillo,");
+            lstrBuilder.Append(" volumen,");
+            lstrBuilder.Append(" frecuencia,");
+            lstrBuilder.Append(" tp.nombre");
+            lstrBuilder.Append(" From mmt_mueble m, mmt_producto p, mmt_tipo_producto tp");
+            lstrBuilder.Append(" where m.estado_registro = 'A'");
+            lstrBuilder.Append(" and m.fk_perfil = :IdPerfil");
+            lstrBuilder.Append(" And m.fk_producto = p.pk_producto");
+            lstrBuilder.Append(" And p.estado_registro = 'A'");
+            lstrBuilder.Append(" And p.fk_tipo_producto = tp.pk_tipo_producto");
 
             if (pIncluirTodos)
             {
-                lintBuilder.Append(" Union");
-                lintBuilder.Append(" select 0,");
-                lintBuilder.Append(" p.pk_producto,");
-                lintBuilder.Append(" p.nombre nombre_producto,");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" 'N',");
-                lintBuilder.Append(" '',");
-                lintBuilder.Append(" '',");
-                lintBuilder.Append(" tp.nombre");
-                lintBuilder.Append(" From mmt_producto p, mmt_tipo_producto tp, mmt_categoria_producto c");
-                lintBuilder.Append(" where p.estado_registro = 'A'");
-                lintBuilder.Append(" And p.fk_tipo_producto = tp.pk_tipo_producto");
-                lintBuilder.Append(" And tp.fk_categoria_producto = c.pk_categoria_producto");
-                lintBuilder.Append(" And c.fk_perfil_producto = 4");
-                lintBuilder.Append(" And not exists (select 1 from mmt_mueble m where m.fk_perfil = :IdPerfil And m.fk_producto = p.pk_producto And m.estado_registro = 'A')");
+                lstrBuilder.Append(" Union");
+                lstrBuilder.Append(" select 0,");
+                lstrBuilder.Append(" p.pk_producto,");
+                lstrBuilder.Append(" p.nombre nombre_producto,");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" 'N',");
+                lstrBuilder.Append(" '',");
+                lstrBuilder.Append(" '',");
+                lstrBuilder.Append(" tp.nombre");
+                lstrBuilder.Append(" From mmt_producto p, mmt_tipo_producto tp, mmt_categoria_producto c");
+                lstrBuilder.Append(" where p.estado_registro = 'A'");
+                lstrBuilder.Append(" And p.fk_tipo_producto = tp.pk_tipo_producto");
+                lstrBuilder.Append(" And tp.fk_categoria_producto = c.pk_categoria_producto");
+                lstrBuilder.Append(" And c.fk_perfil_producto = 4");
+                lstrBuilder.Append(" And not exists (select 1 from mmt_mueble m where m.fk_perfil = :IdPerfil And m.fk_producto = p.pk_producto And m.estado_registro = 'A')");
             }
 
-            lintBuilder.Append(" Order by 3");
+            lstrBuilder.Append(" Order by 3");
 
-            using (IDataReader lobjDataReader = DBCommand.SqlCommand(lintBuilder.ToString()).AddParameter(":IdPerfil", System.Data.DbType.String, pIdSocio).ExecuteReader())
+            using (IDataReader lobjDataReader = DBCommand.SqlCommand(lstrBuilder.ToString()).AddParameter(":IdPerfil", System.Data.DbType.String, pIdSocio).ExecuteReader())
             {
                 while (lobjDataReader.Read())
                 {

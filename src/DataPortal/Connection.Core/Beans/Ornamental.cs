@@ -81,18 +81,18 @@ namespace Connecting.Core
             List<Ornamental> ornamentales = new List<Ornamental>();
             Ornamental ornamental = new Ornamental();
 
-            StringBuilder lintBuilder = new StringBuilder();
+            StringBuilder lstrBuilder = new StringBuilder();
 
-            lintBuilder.Append(" select pk_detalle_ornamental,");
-            lintBuilder.Append(" nombre_producto,");
-            lintBuilder.Append(" estacionalidad,");
-            lintBuilder.Append(" capacidad_mes");
-            lintBuilder.Append(" From mmt_ornamental");
-            lintBuilder.Append(" where estado_registro = 'A'");
-            lintBuilder.Append(" and fk_socio = :IdSocio");
-            lintBuilder.Append(" and fk_producto in (select pk_producto from mmt_producto where fk_tipo_producto = :TipoProducto)");
+            lstrBuilder.Append(" select pk_detalle_ornamental,");
+            lstrBuilder.Append(" nombre_producto,");
+            lstrBuilder.Append(" estacionalidad,");
+            lstrBuilder.Append(" capacidad_mes");
+            lstrBuilder.Append(" From mmt_ornamental");
+            lstrBuilder.Append(" where estado_registro = 'A'");
+            lstrBuilder.Append(" and fk_socio = :IdSocio");
+            lstrBuilder.Append(" and fk_producto in (select pk_producto from mmt_producto where fk_tipo_producto = :TipoProducto)");
 
-            using (IDataReader lobjDataReader = DBCommand.SqlCommand(lintBuilder.ToString()).AddParameter(":IdSocio", System.Data.DbType.Int32, pIdSocio).AddParameter(":TipoProducto", System.Data.DbType.Int32, pTipoProducto).ExecuteReader())
+            using (IDataReader lobjDataReader = DBCommand.SqlCommand(lstrBuilder.ToString()).AddParameter(":IdSocio", System.Data.DbType.Int32, pIdSocio).AddParameter(":TipoProducto", System.Data.DbType.Int32, pTipoProducto).ExecuteReader())
             {
                 while (lobjDataReader.Read())
                 {
@@ -115,47 +115,47 @@ namespace Connecting.Core
             List<Ornamental> ornamentales = new List<Ornamental>();
             Ornamental ornamental = new Ornamental();
 
-            StringBuilder lintBuilder = new StringBuilder();
+            StringBuilder lstrBuilder = new StringBuilder();
 
-            lintBuilder.Append(" select m.pk_ornamental,");
-            lintBuilder.Append(" p.pk_producto,");
-            lintBuilder.Append(" p.nombre nombre_producto,");
-            lintBuilder.Append(" m.estacionalidad,");
-            lintBuilder.Append(" m.capacidad_mes,");
-            lintBuilder.Append(" 1 seleccionado,");
-            lintBuilder.Append(" tp.nombre");
-            lintBuilder.Append(" From mmt_ornamental m, mmt_producto p, mmt_tipo_producto tp");
-            lintBuilder.Append(" Where m.estado_registro = 'A'");
-            lintBuilder.Append(" And m.fk_perfil = :IdPerfil");
-            lintBuilder.Append(" And p.pk_producto = m.fk_producto");
-            lintBuilder.Append(" And p.estado_registro = 'A'");
-            lintBuilder.Append(" And p.fk_tipo_producto = tp.pk_tipo_producto");
+            lstrBuilder.Append(" select m.pk_ornamental,");
+            lstrBuilder.Append(" p.pk_producto,");
+            lstrBuilder.Append(" p.nombre nombre_producto,");
+            lstrBuilder.Append(" m.estacionalidad,");
+            lstrBuilder.Append(" m.capacidad_mes,");
+            lstrBuilder.Append(" 1 seleccionado,");
+            lstrBuilder.Append(" tp.nombre");
+            lstrBuilder.Append(" From mmt_ornamental m, mmt_producto p, mmt_tipo_producto tp");
+            lstrBuilder.Append(" Where m.estado_registro = 'A'");
+            lstrBuilder.Append(" And m.fk_perfil = :IdPerfil");
+            lstrBuilder.Append(" And p.pk_producto = m.fk_producto");
+            lstrBuilder.Append(" And p.estado_registro = 'A'");
+            lstrBuilder.Append(" And p.fk_tipo_producto = tp.pk_tipo_producto");
 
             if (pIncluirTodos)
             {
-                lintBuilder.Append(" union");
-                lintBuilder.Append(" select 0 pk_ornamental,");
-                lintBuilder.Append(" p.pk_producto,");
-                lintBuilder.Append(" p.nombre nombre_producto,");
-                lintBuilder.Append(" '' estacionalidad,");
-                lintBuilder.Append(" '' capacidad_mes,");
-                lintBuilder.Append(" 0 seleccionado,");
-                lintBuilder.Append(" tp.nombre");
-                lintBuilder.Append(" From mmt_producto p, mmt_tipo_producto tp, mmt_categoria_producto c");
-                lintBuilder.Append(" Where p.estado_registro = 'A'");
-                lintBuilder.Append(" And p.fk_tipo_producto = tp.pk_tipo_producto");
-                lintBuilder.Append(" And tp.fk_categoria_producto = c.pk_categoria_producto");
-                lintBuilder.Append(" And c.fk_perfil_producto = 3");
-                lintBuilder.Append(" And not exists ( select 1");
-                lintBuilder.Append(" from  mmt_ornamental m");
-                lintBuilder.Append(" where m.fk_producto =  p.pk_producto");
-                lintBuilder.Append(" and m.fk_perfil = :IdPerfil");
-                lintBuilder.Append(" and m.estado_registro = 'A'");
-                lintBuilder.Append(" )");
+                lstrBuilder.Append(" union");
+                lstrBuilder.Append(" select 0 pk_ornamental,");
+                lstrBuilder.Append(" p.pk_producto,");
+                lstrBuilder.Append(" p.nombre nombre_producto,");
+                lstrBuilder.Append(" '' estacionalidad,");
+                lstrBuilder.Append(" '' capacidad_mes,");
+                lstrBuilder.Append(" 0 seleccionado,");
+                lstrBuilder.Append(" tp.nombre");
+                lstrBuilder.Append(" From mmt_producto p, mmt_tipo_producto tp, mmt_categoria_producto c");
+                lstrBuilder.Append(" Where p.estado_registro = 'A'");
+                lstrBuilder.Append(" And p.fk_tipo_producto = tp.pk_tipo_producto");
+                lstrBuilder.Append(" And tp.fk_categoria_producto = c.pk_categoria_producto");
+                lstrBuilder.Append(" And c.fk_perfil_producto = 3");
+                lstrBuilder.Append(" And not exists ( select 1");
+                lstrBuilder.Append(" from  mmt_ornamental m");
+                lstrBuilder.Append(" where m.fk_producto =  p.pk_producto");
+                lstrBuilder.Append(" and m.fk_perfil = :IdPerfil");
+                lstrBuilder.Append(" and m.estado_registro = 'A'");
+                lstrBuilder.Append(" )");
             }
-            lintBuilder.Append(" Order by 7, 3");
+            lstrBuilder.Append(" Order by 7, 3");
 
-            using (IDataReader lobjDataReader = DBCommand.SqlCommand(lintBuilder.ToString()).AddParameter(":IdPerfil", System.Data.DbType.Int32, pIdSocio).ExecuteReader())
+            using (IDataReader lobjDataReader = DBCommand.SqlCommand(lstrBuilder.ToString()).AddParameter(":IdPerfil", System.Data.DbType.Int32, pIdSocio).ExecuteReader())
             {
                 while (lobjDataReader.Read())
                 {

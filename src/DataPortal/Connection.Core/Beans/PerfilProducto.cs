@@ -33,16 +33,16 @@ namespace Connecting.Core
         {
             List<PerfilProducto> perfiles = new List<PerfilProducto>();
 
-            StringBuilder lintBuilder = new StringBuilder();
+            StringBuilder lstrBuilder = new StringBuilder();
 
-            lintBuilder.Append(" Select");
-            lintBuilder.Append(" pk_perfil_producto");
-            lintBuilder.Append(" ,nombre_perfil_producto");
-            lintBuilder.Append(" ,nombre_perfil_prod_eng");
-            lintBuilder.Append(" From mmt_perfil_producto");
-            lintBuilder.Append(" Where estado_registro = 'A'");
+            lstrBuilder.Append(" Select");
+            lstrBuilder.Append(" pk_perfil_producto");
+            lstrBuilder.Append(" ,nombre_perfil_producto");
+            lstrBuilder.Append(" ,nombre_perfil_prod_eng");
+            lstrBuilder.Append(" From mmt_perfil_producto");
+            lstrBuilder.Append(" Where estado_registro = 'A'");
 
-            using (System.Data.IDataReader lobjReader = DBCommand.SqlCommand(lintBuilder.ToString()).ExecuteReader())
+            using (System.Data.IDataReader lobjReader = DBCommand.SqlCommand(lstrBuilder.ToString()).ExecuteReader())
             {
                 while (lobjReader.Read())
                 {
