@@ -71,7 +71,7 @@ namespace Connecting.Core
             
             sql.Append(" Order by 1 desc"); //Se ordena para que el primero siempre sea el de mayor cantidad de registros
 
-            int idFormulario = 1; //El sector manufactura es el sector por defecto
+            int idFormulario = (int)FormularioProducto.Manufactura; //El sector manufactura es el sector por defecto
 
             using (IDataReader dr = DBCommand.SqlCommand(sql.ToString()).AddParameter(":idPerfil", DbType.Int32, idPerfil).ExecuteReader())
             {

@@ -83,7 +83,7 @@ namespace Connecting.Core
             query.Append(" where pk_forma_pago = :idFormaPago ");
 
             SIE.DataAccess.DBCommand.SqlCommand(query.ToString())
-                .AddParameter(":usuarioAnulacion", DbType.String, (object)this.UsuarioAnulacion ?? string.Empty)
+                .AddParameter(":usuarioAnulacion", DbType.String, this.UsuarioAnulacion ?? string.Empty)
                 .AddParameter(":idFormaPago", DbType.Int32, IdFormaPago).ExecuteNonQuery();
         }
 
