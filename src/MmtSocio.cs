@@ -455,7 +455,7 @@ namespace Connecting.Core
             sql.Append(" And s.estado <> 'N'");
             sql.Append(" And s.nit = crm.nit");
 
-            return DBCommand.SqlCommand(sql.ToString()).ExecuteScalar().ToString();
+            return Convert.ToString(DBCommand.SqlCommand(sql.ToString()).ExecuteScalar());
         }
 
         /// <summary>

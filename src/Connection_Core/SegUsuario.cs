@@ -422,7 +422,7 @@ namespace Connecting.Core
 			byte[] buffer = new byte[4];
 			generador.GetBytes(buffer);
 			uint valor = BitConverter.ToUInt32(buffer, 0);
-			return minimo + (int)(valor % (uint)(maximo - minimo));
+			return minimo + (int)(valor % (uint)(maximo - minimo + 1));
 		}
 
 		/// <summary>

@@ -329,7 +329,7 @@ namespace Connecting.Core.Tests
             interes.Actualizar();
 
             var m = Mueble.Obtener(perfil, false).Single();
-            Assert.Equal((interes.IdMueble, producto.NombreProducto, "S", "N", "3", "anual"), (m.IdMueble, m.NombreProducto, m.MaterialTeka, m.MaterialHierro, m.Volumen, m.Frecuencia));
+            Assert.Equal((interes.IdMueble, producto.NombreProducto, "S", "N", "N", "3", "anual"), (m.IdMueble, m.NombreProducto, m.MaterialTeka, m.MaterialHierro, m.MaterialSintetico, m.Volumen, m.Frecuencia));
             var todos = Mueble.Obtener(perfil, true);
             Assert.Equal(interes.IdMueble, todos.Single(x => x.IdProducto == producto.IdProducto).IdMueble);
             Assert.Equal((0, "N"), todos.Where(x => x.IdProducto == otro.IdProducto).Select(x => (x.IdMueble, x.MaterialTeka)).Single());

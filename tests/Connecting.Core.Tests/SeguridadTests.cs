@@ -146,6 +146,9 @@ namespace Connecting.Core.Tests
             var usuario = Crear(2);
             string clave = SegUsuario.GenerarClaveTemporal();
             Assert.Matches("^[0-9]{5}[A-Z]{5}$", clave);
+            string claves = string.Concat(Enumerable.Range(0, 200).Select(i => SegUsuario.GenerarClaveTemporal()));
+            Assert.Contains('9', claves);
+            Assert.Contains('Z', claves);
             _db.Sql("UPDATE mmt_configuracion SET dias_vencimiento_clave = 10");
             usuario.Clave = clave;
             usuario.EsClaveTemporal = "S";

@@ -68,6 +68,7 @@ namespace Connecting.Core.Tests
             Assert.Equal(0, leido.AvanceIngreso);
             Assert.Empty(leido.DocumentosAdjuntos);
             Assert.Equal("SAP" + socio.Nit, MmtSocio.GetCodigoSap(socio.IdSocio));
+            Assert.Equal(string.Empty, MmtSocio.GetCodigoSap(socio.IdSocio + 1));
             Assert.Equal("/Store/Socios/SAP" + socio.Nit + "/", leido.ObtenerBasePathAdjuntos());
             Assert.Equal(socio.IdSocio, MmtSocio.Existe(socio.Nit));
             Assert.True(usuario.EsSocio);

@@ -99,6 +99,8 @@ namespace Connecting.Core
             MaterialHierro = "N";
             MaterialMaderaSolida = "N";
             MaterialOtro = "N";
+            MaterialSintetico = "N";
+            MaterialTeka = "N";
             AcabadoAlto = "N";
             AcabadoIntermedio = "N";
             AcabadoMedio = "N";
